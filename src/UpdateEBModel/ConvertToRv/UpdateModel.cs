@@ -54,7 +54,7 @@ namespace UpdateEBModel
                 {
                     Level newFloor = Level.Create(doc, view.GLevel / 304.8);
                     newFloor.Name = (view.GLevel / 1000.0).ToString("F3");
-                    extension.AddFieldToElement(newFloor, view.UniqueId, guiViews[0].UniqueId);
+                    extension.AddFieldToElement(newFloor, view.GFloor.UniqueId, guiViews[0].UniqueId);
                 }
             }
             if (levDic.Count == 1)
