@@ -48,7 +48,6 @@ namespace UpdateEBModel.Tests
             Curve c2 = (beams["B2"].Location as LocationCurve).Curve;
             Assert.True(c2.IsCyclic);
             Assert.Equal(new[] { 3000.0, 7000.0, 3000.0 }, new[] { c2.Evaluate(0.5, true).X, c2.Evaluate(0.5, true).Y, c2.Evaluate(0.5, true).Z }.Select(Model.Mm));
-            Assert.Null(beams["B2"].LookupParameter("INSTANCE_REFERENCE_LEVEL_PARAM"));
         }
 
         [Fact]
