@@ -35,6 +35,12 @@ namespace UpdateEBModel.Tests
             Function3.CreateColumnTypes(m.Doc, "/no/such/folder", types, again);
             Assert.Equal(sys, again);
             Assert.Single(new FilteredElementCollector(m.Doc).OfClass(typeof(Family)));
+
+            // 族载入不到的种类, 及同名类型已被改过尺寸 (复制失败): 列表中为 null, 与输入对齐
+            sys[1].LookupParameter("B").Set(550 / 304.8);
+            List<FamilySymbol> gaps = new List<FamilySymbol>();
+            Function3.CreateColumnTypes(m.Doc, Model.Families, new List<GuiColumnType> { new GuiColumnType { Type = 19, D = 500 }, Model.ColType(500, 600), Model.ColType(400, 400) }, gaps);
+            Assert.Equal(new[] { null, null, sys[0] }, gaps);
         }
 
         [Fact]
@@ -57,6 +63,12 @@ namespace UpdateEBModel.Tests
             Function3.CreateWallTypes(m.Doc, new List<GuiWallType> { new GuiWallType { B = 200 }, new GuiWallType { B = 300 } }, sys);
             Assert.Equal(new[] { "剪力墙-200", "剪力墙-300" }, sys.Select(t => t.Name));
             Assert.Equal(new[] { 200.0, 300.0 }, sys.Select(t => Model.Mm(t.GetCompoundStructure().GetWidth())));
+
+            // 没有剪力墙-300 可复制: 列表中为 null, 与输入对齐
+            m.Doc.Delete(sys[1].Id);
+            List<WallType> gaps = new List<WallType>();
+            Function3.CreateWallTypes(m.Doc, new List<GuiWallType> { new GuiWallType { B = 250 }, new GuiWallType { B = 200 } }, gaps);
+            Assert.Equal(new[] { null, sys[0] }, gaps);
         }
 
         [Fact]

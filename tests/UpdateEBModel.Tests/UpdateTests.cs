@@ -119,9 +119,11 @@ namespace UpdateEBModel.Tests
                 Model.Plate("P1", 120, 0, 0, 0, 6000, 0, 6000, 4000, 0, 4000),
                 Model.Plate("P2", 120, 0, 0, 4000, 6000, 4000, 6000, 8000),
                 Model.Plate("P3", 120, 0, 6000, 0, 9000, 0, 9000, 4000),
-                Model.Plate("P4", 120, 0, 9000, 0, 12000, 0, 12000, 4000)
+                Model.Plate("P4", 120, 0, 9000, 0, 12000, 0, 12000, 4000),
+                Model.Plate("P5", 130, 0, 12000, 0, 15000, 0, 15000, 4000)
             };
             m.Build(NoColumns, NoBeams, NoWalls, plates);
+            m.ById<Floor>()["P5"].FloorType.Name = "楼板";
             plates[1].Offset = -50;
             plates[2] = Model.Plate("P3", 120, 0, 6000, 0, 9000, 0, 9000, 5000);
             plates[3] = Model.Plate("H1", 0, 0, 100, 100, 200, 100, 200, 200);
@@ -130,7 +132,7 @@ namespace UpdateEBModel.Tests
             Dictionary<string, Floor> floors = m.ById<Floor>();
             Dictionary<Floor, List<Curve>> fcd = m.Update.GetFloorOutCurves(m.Doc, floors.Values.ToList());
             List<GuiPlate> toCreate = m.Update.UpdatePlate(m.Doc, floors, plates.ToList(), fcd);
-            Assert.Equal(new[] { "P3" }, toCreate.Select(p => p.UniqueId));
+            Assert.Equal(new[] { "P3", "P5" }, toCreate.Select(p => p.UniqueId).OrderBy(u => u));
             Dictionary<string, Floor> left = m.ById<Floor>();
             Assert.Equal(new[] { "P1", "P2" }, left.Keys.OrderBy(k => k));
             Assert.Equal("-50", left["P2"].get_Parameter(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM).AsValueString());

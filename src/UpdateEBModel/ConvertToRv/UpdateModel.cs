@@ -346,7 +346,7 @@ namespace UpdateEBModel
             {
                 guiColumn.ifVer = false;
                 Curve Axiscurve = (rvColumn.Location as LocationCurve).Curve;
-                guiColumn.ZuAngle = rvColumn.get_Parameter(BuiltInParameter.INSTANCE_ROTATION_PARAM).AsDouble() * 304.8;
+                guiColumn.ZuAngle = rvColumn.get_Parameter(BuiltInParameter.INSTANCE_ROTATION_PARAM).AsDouble();
                 DbPt st = new DbPt(Axiscurve.GetEndPoint(0).X * 304.8, Axiscurve.GetEndPoint(0).Y * 304.8, Axiscurve.GetEndPoint(0).Z * 304.8);
                 DbPt end = new DbPt(Axiscurve.GetEndPoint(1).X * 304.8, Axiscurve.GetEndPoint(1).Y * 304.8, Axiscurve.GetEndPoint(1).Z * 304.8);
                 guiColumn.ptSt_cal = st;
@@ -520,7 +520,7 @@ namespace UpdateEBModel
         {
             GuiPlateType f = new GuiPlateType();
             string str = Regex.Replace(rvFloor.FloorType.Name, @"[^0-9]+", "");
-            f.B = Convert.ToInt16(str);
+            f.B = str == "" ? 0 : Convert.ToInt16(str);
             int AbsHeight = Convert.ToInt16(rvFloor.get_Parameter(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM).AsValueString());
             List<DbLine> lines = new List<DbLine>();
             foreach (Curve curve in modleCurves)

@@ -311,6 +311,11 @@ namespace UpdateEBModel
                 }
                 foreach (GuiColumnType col in colTypes)
                 {
+                    if (myFas[col.Type] == null)
+                    {
+                        ColSys.Add(null);
+                        continue;
+                    }
                     ISet<ElementId> AllFaIds = myFas[col.Type].GetFamilySymbolIds();
                     int IfCreated = 0;//是否已经创建该类型
                     foreach (ElementId fsid in AllFaIds)
@@ -384,6 +389,7 @@ namespace UpdateEBModel
                         }
                         catch
                         {
+                            ColSys.Add(null);
                         }
                     }
                 }
@@ -601,6 +607,7 @@ namespace UpdateEBModel
                         }
                         catch
                         {
+                            WallSys.Add(null);
                         }
                     }
                     else
