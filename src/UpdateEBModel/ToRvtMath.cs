@@ -23,23 +23,23 @@ namespace UpdateEBModel
         /// </summary>
         public static double CalDist(XYZ StJd, XYZ EndJd,bool ifZ = true)
         {
-            double newx = StJd.X;
-            double newy = StJd.Y;
-            double? newz;
-            double StJdx = EndJd.X;
-            double StJdy = EndJd.Y;
-            double? StJdz;
+            double stX = StJd.X;
+            double stY = StJd.Y;
+            double stZ;
+            double endX = EndJd.X;
+            double endY = EndJd.Y;
+            double endZ;
             if (ifZ)
             {
-                newz = StJd.Z;
-                StJdz = EndJd.Z;
+                stZ = StJd.Z;
+                endZ = EndJd.Z;
             }
             else
             {
-                newz = 0;
-                StJdz = 0;
+                stZ = 0;
+                endZ = 0;
             }
-            double dist = Math.Sqrt((newx - StJdx) * (newx - StJdx) + (newy - StJdy) * (newy - StJdy) + (newz.Value - StJdz.Value) * (newz.Value - StJdz.Value));
+            double dist = Math.Sqrt((stX - endX) * (stX - endX) + (stY - endY) * (stY - endY) + (stZ - endZ) * (stZ - endZ));
             return dist;
         }
         /// <summary>

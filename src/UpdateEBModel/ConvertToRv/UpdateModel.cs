@@ -330,7 +330,6 @@ namespace UpdateEBModel
         {
             FamilySymbol rvColumnType = rvColumn.Symbol;
             string familyname = rvColumnType.FamilyName;
-            string size = rvColumnType.Name;
 
             GuiColumn guiColumn = new GuiColumn();
             GuiColumnType guiColumnType = new GuiColumnType();
@@ -407,7 +406,6 @@ namespace UpdateEBModel
         {
             FamilySymbol rvBeamType = rvBeam.Symbol;
             string familyname = rvBeamType.FamilyName;
-            string size = rvBeamType.Name;
             int bInitialOffset = Convert.ToInt16(rvBeam.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END0_ELEVATION).AsValueString());
             int hInitialOffset = Convert.ToInt16(rvBeam.get_Parameter(BuiltInParameter.STRUCTURAL_BEAM_END1_ELEVATION).AsValueString());
             int initialHeight = Convert.ToInt16(rvBeam.get_Parameter(BuiltInParameter.Z_OFFSET_VALUE).AsValueString());
@@ -614,7 +612,6 @@ namespace UpdateEBModel
         /// <returns></returns>
         private List<Curve> GetFloorOutCurves2(Floor floor)
         {
-            Document doc = floor.Document;
             Reference hj = HostObjectUtils.GetTopFaces(floor).First();
             PlanarFace face = floor.GetGeometryObjectFromReference(hj) as PlanarFace;
             List<List<Curve>> lists = new List<List<Curve>>();

@@ -696,7 +696,6 @@ namespace UpdateEBModel
             double py2 = col.ConPts[1].Y / 304.8;
             double pz2 = col.ConPts[1].Z / 304.8;
             pz2 = ToRvtMath.GetModule(pz2, lowlev.Elevation, 4e-05);
-            string id = col.UniqueId;
             XYZ org = new XYZ(px, py, pz);
             XYZ org2 = new XYZ(px2, py2, pz2);
             if (col.ifVer==true)
