@@ -184,9 +184,9 @@ namespace UpdateEBModel
                         {
                             ss += uid + "   " + result.ToString() + "\n";
                             GuiBeamType dataInModel = newGuiBeam.BeamType;
-                            GuiBeamType newCol = guiBeams[i].BeamType;
+                            GuiBeamType newBeam = guiBeams[i].BeamType;
                             ss += dataInModel.B.ToString() + " " + dataInModel.H.ToString() + " " + dataInModel.D.ToString() + " " + dataInModel.T.ToString() + " " + dataInModel.F.ToString() + " " + dataInModel.U.ToString() + "\n";
-                            ss += newCol.B.ToString() + " " + newCol.H.ToString() + " " + newCol.D.ToString() + " " + newCol.T.ToString() + " " + newCol.F.ToString() + " " + newCol.U.ToString() + "\n";
+                            ss += newBeam.B.ToString() + " " + newBeam.H.ToString() + " " + newBeam.D.ToString() + " " + newBeam.T.ToString() + " " + newBeam.F.ToString() + " " + newBeam.U.ToString() + "\n";
                         }
                         guiBeams.Remove(guiBeams[i]);
                     }
@@ -206,14 +206,14 @@ namespace UpdateEBModel
        /// <summary>
        /// 修改墙
        /// </summary>
-       /// <param name="colWall"></param>
+       /// <param name="wallDic"></param>
        /// <param name="guiWalls"></param>
-        public List<GuiWall> UpdateWall(Document doc, Dictionary<string, Wall> colWall, List<GuiWall> guiWalls)
+        public List<GuiWall> UpdateWall(Document doc, Dictionary<string, Wall> wallDic, List<GuiWall> guiWalls)
         {
             List<GuiWall> deleteWalls = new List<GuiWall>();
-            foreach (string uid in colWall.Keys)
+            foreach (string uid in wallDic.Keys)
             {
-                Wall instance = colWall[uid];
+                Wall instance = wallDic[uid];
                 int count = 0;
                 for (int i = 0; i < guiWalls.Count; i++)
                 {
@@ -259,16 +259,16 @@ namespace UpdateEBModel
        /// <summary>
        /// 修改板件
        /// </summary>
-       /// <param name="colFloor"></param>
+       /// <param name="floorDic"></param>
        /// <param name="guiPlates"></param>
-        public List<GuiPlate> UpdatePlate(Document doc, Dictionary<string, Floor> colFloor, List<GuiPlate> guiPlates, Dictionary<Floor, List<Curve>> fcd)
+        public List<GuiPlate> UpdatePlate(Document doc, Dictionary<string, Floor> floorDic, List<GuiPlate> guiPlates, Dictionary<Floor, List<Curve>> fcd)
         {
             string ss = null;
             List<GuiPlate> deletePlates = new List<GuiPlate>();
 
-            foreach (string uid in colFloor.Keys)
+            foreach (string uid in floorDic.Keys)
             {
-                Floor instance = colFloor[uid];
+                Floor instance = floorDic[uid];
                 int count = 0;
                 for (int i = 0; i < guiPlates.Count; i++)
                 {
@@ -297,9 +297,9 @@ namespace UpdateEBModel
                         {
                             ss += uid + "   " + result.ToString() + "\n";
                             GuiPlateType dataInModel = newGuiPlate.PlateType;
-                            GuiPlateType newCol = guiPlates[i].PlateType;
+                            GuiPlateType newPlate = guiPlates[i].PlateType;
                             ss += dataInModel.B.ToString() + "\n";
-                            ss += newCol.B.ToString() + "\n";
+                            ss += newPlate.B.ToString() + "\n";
                         }
                         guiPlates.Remove(guiPlates[i]);
                     }
@@ -612,8 +612,8 @@ namespace UpdateEBModel
         /// <returns></returns>
         private List<Curve> GetFloorOutCurves2(Floor floor)
         {
-            Reference hj = HostObjectUtils.GetTopFaces(floor).First();
-            PlanarFace face = floor.GetGeometryObjectFromReference(hj) as PlanarFace;
+            Reference topFace = HostObjectUtils.GetTopFaces(floor).First();
+            PlanarFace face = floor.GetGeometryObjectFromReference(topFace) as PlanarFace;
             List<List<Curve>> lists = new List<List<Curve>>();
             foreach (EdgeArray ea in face.EdgeLoops)
             {

@@ -633,7 +633,7 @@ namespace UpdateEBModel
                 FilteredElementCollector FaCollector = new FilteredElementCollector(doc);
                 FaCollector.OfClass(typeof(FloorType)).ToElements();
                 string nowTypeName = null;
-                FloorType HaveType300 = null;//族系统已有的类型
+                FloorType HaveType120 = null;//族系统已有的类型
                 FloorType MyType = null;//族系统已有的类型
                 for (int i = 0; i < plateTypes.Count; i++)
                 {
@@ -648,7 +648,7 @@ namespace UpdateEBModel
                     {
                         if (e.Name == "h=120" || e.Name=="h=120-挑板")
                         {
-                            HaveType300 = e as Autodesk.Revit.DB.FloorType;
+                            HaveType120 = e as Autodesk.Revit.DB.FloorType;
                         }
                         if (e.Name == nowTypeName)
                         {
@@ -662,7 +662,7 @@ namespace UpdateEBModel
                         try
                         {
                             Autodesk.Revit.DB.FloorType newType = null;
-                            newType = HaveType300.Duplicate(nowTypeName) as Autodesk.Revit.DB.FloorType;
+                            newType = HaveType120.Duplicate(nowTypeName) as Autodesk.Revit.DB.FloorType;
                             Autodesk.Revit.DB.CompoundStructure CS = newType.GetCompoundStructure();
                             int nowIndex = CS.GetFirstCoreLayerIndex();
                             CS.SetLayerWidth(nowIndex, plateTypes[i].B / 304.8);
@@ -819,16 +819,16 @@ namespace UpdateEBModel
                 XYZ org = new XYZ(px, py, pz);
                 XYZ org2 = new XYZ(px2, py2, pz2);
                 Line line = Line.CreateBound(org, org2);
-                Autodesk.Revit.DB.Wall wall_1 = Autodesk.Revit.DB.Wall.Create(doc, line, wallType.Id, lev.Id, 200, 0, true, true);
-                ed.AddFieldToElement(wall_1, wall.UniqueId, guiFloorID);
-                wall_1.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL).Set(0);
-                Parameter p = wall_1.get_Parameter(BuiltInParameter.WALL_BASE_CONSTRAINT);
+                Autodesk.Revit.DB.Wall rvWall = Autodesk.Revit.DB.Wall.Create(doc, line, wallType.Id, lev.Id, 200, 0, true, true);
+                ed.AddFieldToElement(rvWall, wall.UniqueId, guiFloorID);
+                rvWall.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL).Set(0);
+                Parameter p = rvWall.get_Parameter(BuiltInParameter.WALL_BASE_CONSTRAINT);
                 p.Set(lowlev.Id);
-                Parameter p1 = wall_1.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE);
+                Parameter p1 = rvWall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE);
                 p1.Set(lev.Id);
-                Parameter p2 = wall_1.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET);
+                Parameter p2 = rvWall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET);
                 p2.Set(ToRvtMath.GetModule(pz - lev.Elevation, 0, 0.01));
-                Parameter p3 = wall_1.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET);
+                Parameter p3 = rvWall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET);
                 p3.Set(0);
             }
             if (wall.ifArc)
@@ -841,16 +841,16 @@ namespace UpdateEBModel
                 XYZ org2 = new XYZ(px2, py2, pz2);
                 XYZ org3 = new XYZ(px3, py3, pz3);
                 Arc line = Arc.Create(org2, org, org3);
-                Autodesk.Revit.DB.Wall wall_11 = Autodesk.Revit.DB.Wall.Create(doc, line, wallType.Id, lev.Id, 200, 0, true, true);
-                ed.AddFieldToElement(wall_11, wall.UniqueId, guiFloorID);
-                wall_11.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL).Set(0);
-                Parameter p = wall_11.get_Parameter(BuiltInParameter.WALL_BASE_CONSTRAINT);
+                Autodesk.Revit.DB.Wall rvWall = Autodesk.Revit.DB.Wall.Create(doc, line, wallType.Id, lev.Id, 200, 0, true, true);
+                ed.AddFieldToElement(rvWall, wall.UniqueId, guiFloorID);
+                rvWall.get_Parameter(BuiltInParameter.STRUCTURAL_ANALYTICAL_MODEL).Set(0);
+                Parameter p = rvWall.get_Parameter(BuiltInParameter.WALL_BASE_CONSTRAINT);
                 p.Set(lowlev.Id);
-                Parameter p1 = wall_11.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE);
+                Parameter p1 = rvWall.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE);
                 p1.Set(lev.Id);
-                Parameter p2 = wall_11.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET);
+                Parameter p2 = rvWall.get_Parameter(BuiltInParameter.WALL_TOP_OFFSET);
                 p2.Set(ToRvtMath.GetModule(pz - lev.Elevation, 0, 0.01));
-                Parameter p3 = wall_11.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET);
+                Parameter p3 = rvWall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET);
                 p3.Set(0);
             }
         }
