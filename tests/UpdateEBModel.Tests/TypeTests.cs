@@ -38,9 +38,9 @@ namespace UpdateEBModel.Tests
 
             // 族载入不到的种类, 及同名类型已被改过尺寸 (复制失败): 列表中为 null, 与输入对齐
             sys[1].LookupParameter("B").Set(550 / 304.8);
-            List<FamilySymbol> gaps = new List<FamilySymbol>();
-            Function3.CreateColumnTypes(m.Doc, Model.Families, new List<GuiColumnType> { new GuiColumnType { Type = 19, D = 500 }, Model.ColType(500, 600), Model.ColType(400, 400) }, gaps);
-            Assert.Equal(new[] { null, null, sys[0] }, gaps);
+            List<FamilySymbol> withNull = new List<FamilySymbol>();
+            Function3.CreateColumnTypes(m.Doc, Model.Families, new List<GuiColumnType> { new GuiColumnType { Type = 19, D = 500 }, Model.ColType(500, 600), Model.ColType(400, 400) }, withNull);
+            Assert.Equal(new[] { null, null, sys[0] }, withNull);
         }
 
         [Fact]
@@ -66,9 +66,9 @@ namespace UpdateEBModel.Tests
 
             // 没有剪力墙-300 可复制: 列表中为 null, 与输入对齐
             m.Doc.Delete(sys[1].Id);
-            List<WallType> gaps = new List<WallType>();
-            Function3.CreateWallTypes(m.Doc, new List<GuiWallType> { new GuiWallType { B = 250 }, new GuiWallType { B = 200 } }, gaps);
-            Assert.Equal(new[] { null, sys[0] }, gaps);
+            List<WallType> withNull = new List<WallType>();
+            Function3.CreateWallTypes(m.Doc, new List<GuiWallType> { new GuiWallType { B = 250 }, new GuiWallType { B = 200 } }, withNull);
+            Assert.Equal(new[] { null, sys[0] }, withNull);
         }
 
         [Fact]
